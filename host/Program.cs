@@ -1,0 +1,120 @@
+// The start: does the engine's part. It loads MainMenu, then turns each typed line into a tap, a hold, a joystick
+// drag, a slider move, a trigger contact, a key, or frames that pass; the stand-in engine prints what changes.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using CnControls;
+
+public static class Program
+{
+	public static int Main()
+	{
+		Start();
+		string line;
+		while ((line = Console.ReadLine()) != null) Execute(line);
+		return 0;
+	}
+
+	public static void Start()
+	{
+		Scenes.Register();
+		Engine.Load("MainMenu");
+	}
+
+	public static void Execute(string line)
+	{
+		var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return;
+		float number;
+		bool numeric = float.TryParse(w[w.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+		switch (w[0])
+		{
+			case "wait" when w.Length == 2 && numeric:
+				Wait(number);
+				return;
+			case "get" when w.Length == 3:
+				Get(w[1], w[2]);
+				return;
+			case "press" when w.Length == 2 && keys.Contains(w[1]):
+				Engine.held.Add(w[1]);
+				Engine.pressed.Add(w[1]);
+				break;
+			case "release" when w.Length == 2 && keys.Contains(w[1]):
+				Engine.held.Remove(w[1]);
+				break;
+			case "stick" when w.Length == 3 && numeric && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x):
+				if (!Shown("joyStickHandler", Engine.Find("joyStickHandler"))) return;
+				var stick = Engine.Find("joyStickHandler").GetComponent<SimpleJoystick>();
+				if (x == 0 && number == 0) stick.OnPointerUp();
+				else { stick.horizontalJoyStick_Movement = x; stick.verticalJoyStick_Movement = number; stick.joystickUp = false; }
+				break;
+			case var touch when (touch == "enter" || touch == "exit") && w.Length == 3 && Engine.Find(w[1]) != null && Engine.Find(w[2]) != null:
+				var place = Engine.Find(w[1]);
+				if (place.activeInHierarchy)
+					foreach (var script in place.components.ToList())
+						Engine.Call(script, touch == "enter" ? "OnTriggerEnter" : "OnTriggerExit", ColliderOf(Engine.Find(w[2])));
+				break;
+			case "tap" when w.Length == 2:
+				if (!Shown(w[1], Scenes.Find(w[1])?.gameObject)) return;
+				Scenes.Find(w[1]).down();
+				Scenes.Find(w[1]).up?.Invoke();
+				break;
+			case "hold" when w.Length == 3 && numeric:
+				var control = Scenes.Find(w[1]);
+				if (!Shown(w[1], control?.gameObject)) return;
+				control.down();
+				Wait(number);
+				if (control.gameObject.activeInHierarchy) control.up?.Invoke();
+				break;
+			case "slide" when w.Length == 3 && numeric && Scenes.Find(w[1])?.slider != null:
+				if (!Shown(w[1], Scenes.Find(w[1]).gameObject)) return;
+				Scenes.Find(w[1]).slider.value = number;
+				Scenes.Find(w[1]).down();
+				break;
+			default:
+				Console.WriteLine("unknown: " + line);
+				return;
+		}
+		Engine.Frame();
+	}
+
+	static readonly string[] keys = { "Jump", "Fly", "Run", "Sprint" };
+
+	static void Wait(float seconds)
+	{
+		for (int i = 0; i < Math.Round(seconds / Engine.frameTime); i++) Engine.Frame();
+	}
+
+	// A control can be used only where the scene has it and it shows.
+	static bool Shown(string name, GameObject control)
+	{
+		if (control == null) Console.WriteLine("no " + name + " here");
+		else if (!control.activeInHierarchy) Console.WriteLine(name + " is hidden");
+		return control != null && control.activeInHierarchy;
+	}
+
+	static Collider ColliderOf(GameObject o)
+	{
+		var collider = o.GetComponent<Collider>();
+		for (int i = 0; collider == null && i < o.transform.childCount; i++) collider = ColliderOf(o.transform.GetChild(i).gameObject);
+		return collider;
+	}
+
+	// Prints a public value of the object or of one of its components, such as `get timerBar fillAmount`.
+	static void Get(string name, string member)
+	{
+		var o = Engine.Find(name);
+		if (o != null)
+			foreach (object part in new object[] { o }.Concat(o.components))
+			{
+				var f = part.GetType().GetField(member);
+				var p = part.GetType().GetProperty(member);
+				if (f == null && p == null) continue;
+				Console.WriteLine(string.Format("{0} {1} = {2:0.###}", name, member, f != null ? f.GetValue(part) : p.GetValue(part)));
+				return;
+			}
+		Console.WriteLine("unknown: get " + name + " " + member);
+	}
+}

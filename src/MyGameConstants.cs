@@ -1,0 +1,7 @@
+public class MyGameConstants
+{
+	public static int currentLevel;
+	public static int currentTask;
+	public static int toolInHand;
+	public static bool isWatchVideoLevel;
+}
