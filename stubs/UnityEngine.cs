@@ -370,7 +370,7 @@ namespace UnityEngine
 			return objects.Find(o => o.name == name && o.activeInHierarchy) ?? objects.Find(o => o.name == name);
 		}
 
-		// Builds the scene with the start's builder; Awake and OnEnable then run for what is active.
+		// Builds the scene with the start's builder; Awake and OnEnable then run for what is active, and its first frame.
 		public static void Load(string name)
 		{
 			objects = new List<GameObject>();
@@ -383,6 +383,7 @@ namespace UnityEngine
 			building = false;
 			Print("scene " + name);
 			foreach (var o in objects.ToList()) if (o.transform.parent == null && o.activeSelf) Activate(o);
+			Frame();
 		}
 
 		static IEnumerable<MonoBehaviour> Behaviours(GameObject o, bool activeOnly)
