@@ -4,7 +4,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using CnControls;
 
 public static class Program
@@ -50,7 +49,8 @@ public static class Program
 				if (x == 0 && number == 0) stick.OnPointerUp();
 				else { stick.horizontalJoyStick_Movement = x; stick.verticalJoyStick_Movement = number; stick.joystickUp = false; }
 				break;
-			case var touch when (touch == "enter" || touch == "exit") && w.Length == 3 && Engine.Find(w[1]) != null && Engine.Find(w[2]) != null:
+			case var touch when (touch == "enter" || touch == "exit") && w.Length == 3 && Engine.Find(w[1]) != null && Engine.Find(w[2]) != null
+				&& ColliderOf(Engine.Find(w[2])) != null:
 				var place = Engine.Find(w[1]);
 				if (place.activeInHierarchy)
 					foreach (var script in place.components.ToList())

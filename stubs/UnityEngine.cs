@@ -55,11 +55,6 @@ namespace UnityEngine
 			components.Add(c);
 			return c;
 		}
-
-		public static GameObject Find(string name)
-		{
-			return Engine.objects.Find(o => o.name == name && o.activeInHierarchy);
-		}
 	}
 
 	public class Component : Object
