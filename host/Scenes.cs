@@ -145,7 +145,7 @@ public static class Scenes
 		var ui = Make("uiHandler").AddComponent<uiHandler>();
 		ui.levelHandlerScript = level;
 		ui.soundHandler = sound;
-		ui.decreaseAmount = 0.0014f;
+		ui.decreaseAmount = 0.0014f; // about 12 minutes a level; double time's 0.0007 halves the pace
 		ui.ObjectiveDialogue = Make("ObjectiveDialogue", ui.gameObject, false);
 		ui.objText = Make("objText", ui.ObjectiveDialogue).AddComponent<Text>();
 		Make("objectivePanel", ui.ObjectiveDialogue).AddComponent<Animation>();
@@ -195,7 +195,7 @@ public static class Scenes
 		control.MainCam = cam;
 		control.levelHandlerScript = level;
 		control.soundHandler = sound;
-		control.increaseAmount = 0.2f;
+		control.increaseAmount = 0.2f; // a repair takes 5 seconds of holding
 		control.joyStickHandler = Make("joyStickHandler", ui.controls[1]).AddComponent<SimpleJoystick>();
 		control.touchPad = Make("touchPad", ui.controls[1]);
 		control.CarWashButton = Tap(Make("CarWashButton", ui.controls[2]), control.carWashButtonDown, control.carWashButtonUp);
