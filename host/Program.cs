@@ -28,6 +28,7 @@ public static class Program
 		if (w.Length == 0) return;
 		float number;
 		bool numeric = float.TryParse(w[w.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+		var control = w.Length > 1 ? Scenes.Find(w[1]) : null;
 		switch (w[0])
 		{
 			case "wait" when w.Length == 2 && numeric:
@@ -44,34 +45,33 @@ public static class Program
 				Engine.held.Remove(w[1]);
 				break;
 			case "stick" when w.Length == 3 && numeric && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x):
-				if (!Shown("joyStickHandler", Engine.Find("joyStickHandler"))) return;
-				var stick = Engine.Find("joyStickHandler").GetComponent<SimpleJoystick>();
+				var joystick = Engine.Find("joyStickHandler");
+				if (!Shown("joyStickHandler", joystick)) return;
+				var stick = joystick.GetComponent<SimpleJoystick>();
 				if (x == 0 && number == 0) stick.OnPointerUp();
 				else { stick.horizontalJoyStick_Movement = x; stick.verticalJoyStick_Movement = number; stick.joystickUp = false; }
 				break;
-			case var touch when (touch == "enter" || touch == "exit") && w.Length == 3 && Engine.Find(w[1]) != null && Engine.Find(w[2]) != null
-				&& ColliderOf(Engine.Find(w[2])) != null:
-				var place = Engine.Find(w[1]);
+			case var touch when (touch == "enter" || touch == "exit") && w.Length == 3 && Engine.Find(w[1]) is GameObject place
+				&& Engine.Find(w[2]) is GameObject who && ColliderOf(who) is Collider collider:
 				if (place.activeInHierarchy)
 					foreach (var script in place.components.ToList())
-						Engine.Call(script, touch == "enter" ? "OnTriggerEnter" : "OnTriggerExit", ColliderOf(Engine.Find(w[2])));
+						Engine.Call(script, touch == "enter" ? "OnTriggerEnter" : "OnTriggerExit", collider);
 				break;
 			case "tap" when w.Length == 2:
-				if (!Shown(w[1], Scenes.Find(w[1])?.gameObject)) return;
-				Scenes.Find(w[1]).down();
-				Scenes.Find(w[1]).up?.Invoke();
+				if (!Shown(w[1], control?.gameObject)) return;
+				control.down();
+				control.up?.Invoke();
 				break;
 			case "hold" when w.Length == 3 && numeric:
-				var control = Scenes.Find(w[1]);
 				if (!Shown(w[1], control?.gameObject)) return;
 				control.down();
 				Wait(number);
 				if (control.gameObject.activeInHierarchy) control.up?.Invoke();
 				break;
-			case "slide" when w.Length == 3 && numeric && Scenes.Find(w[1])?.slider != null:
-				if (!Shown(w[1], Scenes.Find(w[1]).gameObject)) return;
-				Scenes.Find(w[1]).slider.value = number;
-				Scenes.Find(w[1]).down();
+			case "slide" when w.Length == 3 && numeric && control?.slider != null:
+				if (!Shown(w[1], control.gameObject)) return;
+				control.slider.value = number;
+				control.down();
 				break;
 			default:
 				Console.WriteLine("unknown: " + line);
