@@ -92,7 +92,6 @@ public class uiHandler : MonoBehaviour {
 		timerBar.fillAmount = 1.0f;
 		increaseAmount = 0.008f;
 		Time.timeScale = 1.0f;
-		currentText = Random.Range(0, levelObjectives.Length);
 		showLoading ();
 	}
 	
