@@ -24,52 +24,52 @@ public static class Program
 
 	public static void Execute(string line)
 	{
-		var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		if (w.Length == 0) return;
+		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return;
 		float number;
-		bool numeric = float.TryParse(w[w.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
-		var control = w.Length > 1 ? Scenes.Find(w[1]) : null;
-		switch (w[0])
+		bool numeric = float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+		var control = words.Length > 1 ? Scenes.Find(words[1]) : null;
+		switch (words[0])
 		{
-			case "wait" when w.Length == 2 && numeric:
+			case "wait" when words.Length == 2 && numeric:
 				Wait(number);
 				return;
-			case "get" when w.Length == 3:
-				Get(w[1], w[2]);
+			case "get" when words.Length == 3:
+				Get(words[1], words[2]);
 				return;
-			case "press" when w.Length == 2 && keys.Contains(w[1]):
-				Engine.held.Add(w[1]);
-				Engine.pressed.Add(w[1]);
+			case "press" when words.Length == 2 && keys.Contains(words[1]):
+				Engine.held.Add(words[1]);
+				Engine.pressed.Add(words[1]);
 				break;
-			case "release" when w.Length == 2 && keys.Contains(w[1]):
-				Engine.held.Remove(w[1]);
+			case "release" when words.Length == 2 && keys.Contains(words[1]):
+				Engine.held.Remove(words[1]);
 				break;
-			case "stick" when w.Length == 3 && numeric && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x):
+			case "stick" when words.Length == 3 && numeric && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x):
 				var joystick = Engine.Find("joyStickHandler");
 				if (!Shown("joyStickHandler", joystick)) return;
 				var stick = joystick.GetComponent<SimpleJoystick>();
 				if (x == 0 && number == 0) stick.OnPointerUp();
 				else { stick.horizontalJoyStick_Movement = x; stick.verticalJoyStick_Movement = number; stick.joystickUp = false; }
 				break;
-			case var touch when (touch == "enter" || touch == "exit") && w.Length == 3 && Engine.Find(w[1]) is GameObject place
-				&& Engine.Find(w[2]) is GameObject who && ColliderOf(who) is Collider collider:
+			case var touch when (touch == "enter" || touch == "exit") && words.Length == 3 && Engine.Find(words[1]) is GameObject place
+				&& Engine.Find(words[2]) is GameObject who && ColliderOf(who) is Collider collider:
 				if (place.activeInHierarchy)
 					foreach (var script in place.components.ToList())
 						Engine.Call(script, touch == "enter" ? "OnTriggerEnter" : "OnTriggerExit", collider);
 				break;
-			case "tap" when w.Length == 2:
-				if (!Shown(w[1], control?.gameObject)) return;
+			case "tap" when words.Length == 2:
+				if (!Shown(words[1], control?.gameObject)) return;
 				control.down();
 				control.up?.Invoke();
 				break;
-			case "hold" when w.Length == 3 && numeric:
-				if (!Shown(w[1], control?.gameObject)) return;
+			case "hold" when words.Length == 3 && numeric:
+				if (!Shown(words[1], control?.gameObject)) return;
 				control.down();
 				Wait(number);
 				if (control.gameObject.activeInHierarchy) control.up?.Invoke();
 				break;
-			case "slide" when w.Length == 3 && numeric && control?.slider != null:
-				if (!Shown(w[1], control.gameObject)) return;
+			case "slide" when words.Length == 3 && numeric && control?.slider != null:
+				if (!Shown(words[1], control.gameObject)) return;
 				control.slider.value = number;
 				control.down();
 				break;
